@@ -9,23 +9,24 @@ namespace RuntimeCore
         protected CRuntimeCore(Func<RuntimeCoreContext, string> prelude, string functions, params RuntimeDataType[] dataTypes)
         {
             this.prelude = prelude;
-            this.functions = System.Text.RegularExpressions.Regex.Matches(functions, @"(?ms)^static[^(]*?(\w+)\(.*?^\}");
+            this.functions = BraraLor.Core.CodeGen.CSourceOptimizer.FunctionPattern.Matches(functions);
             this.dataTypes = dataTypes;
             var name = GetType().Name.Replace("RuntimeCore", "");
             Definition = new(name.ToLowerInvariant(), name, this.functions.Select(function => function.Groups[1].Value).ToArray());
+            LanguageBindings = new Dictionary<string, Func<RuntimeLanguageBinding>>
+            {
+                ["c"] = () => new(Definition.ApiFunctions.ToDictionary(name => name, name => new RuntimeLanguageMember(name)), dataTypes.ToDictionary(dataType => dataType.Name)),
+            };
         }
 
         public RuntimeCoreDefinition Definition { get; }
 
-        public IReadOnlyDictionary<string, Func<RuntimeLanguageBinding>> LanguageBindings => new Dictionary<string, Func<RuntimeLanguageBinding>>
-        {
-            ["c"] = () => new(Definition.ApiFunctions.ToDictionary(name => name, name => new RuntimeLanguageMember(name)), dataTypes.ToDictionary(dataType => dataType.Name)),
-        };
+        public IReadOnlyDictionary<string, Func<RuntimeLanguageBinding>> LanguageBindings { get; }
 
         public string GenerateC(RuntimeCoreContext context, string languageId, IReadOnlySet<string> features)
         {
             var sections = dataTypes.Where(dataType => features.Contains(dataType.Name)).Select(dataType => dataType.GeneratedCDeclaration)
-                .Concat(functions.Where(function => features.Contains(function.Groups[1].Value)).Select(function => function.Value))
+                .Concat(functions.Where(function => features.Contains(function.Groups[1].Value)).Select(function => function.Value.TrimEnd('\n')))
                 .ToArray();
             return sections.Length > 0 ? string.Join(Environment.NewLine, [prelude(context), .. sections]) : "";
         }

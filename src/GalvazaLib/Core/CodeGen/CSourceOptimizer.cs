@@ -4,7 +4,7 @@ namespace BraraLor.Core.CodeGen
 {
     public static class CSourceOptimizer
     {
-        static readonly Regex FunctionPattern = new(@"(?ms)^static[^(;]*?(\w+)\([^\n;]*\{$.*?^\}\n?");
+        internal static readonly Regex FunctionPattern = new(@"(?ms)^static[^(;]*?(\w+)\([^\n;]*\{$.*?^\}\n?");
         static readonly Regex CommentOrLiteralPattern = new(@"(?s)""(\\.|[^""\\\n])*""|'(\\.|[^'\\\n])*'|(?<comment>/\*.*?\*/|//[^\n]*)");
 
         public static string PruneRuntime(string runtime, string callerSource)
