@@ -1,15 +1,11 @@
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using CSourceOptimizer = BraraLor.Core.CodeGen.CSourceOptimizer;
 using RuntimeCore;
-#pragma warning disable CS0219, CS0168
 
 namespace BraraLor
 {
