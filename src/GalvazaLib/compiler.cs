@@ -38,8 +38,8 @@ namespace BraraLor
             ArgumentNullException.ThrowIfNull(languageGeneratedC);
             ArgumentNullException.ThrowIfNull(plan);
             ArgumentNullException.ThrowIfNull(configuration);
-            var arguments = plan.IncludedCoreIds.Contains("arguments", StringComparer.OrdinalIgnoreCase);
-            var callerSource = arguments && Regex.IsMatch(languageGeneratedC, @"\b(?:rb_args_(?:count|get|has_flag|option|init)|rb_env_get)\s*\(", RegexOptions.CultureInvariant)
+            var argumentsIncluded = plan.IncludedCoreIds.Contains("arguments", StringComparer.OrdinalIgnoreCase);
+            var callerSource = argumentsIncluded && Regex.IsMatch(languageGeneratedC, @"\b(?:rb_args_(?:count|get|has_flag|option|init)|rb_env_get)\s*\(", RegexOptions.CultureInvariant)
                 ? InitializeArguments(languageGeneratedC)
                 : languageGeneratedC;
             var context = CreateContext(configuration, plan.UsesGraphics) with { LanguageId = plan.LanguageId };
@@ -51,13 +51,13 @@ namespace BraraLor
             var bindings = new Dictionary<string, RuntimeLanguageBinding>(StringComparer.OrdinalIgnoreCase);
             var features = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
             var generatedSections = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            var devirtualizedCores = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var definedCores = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var core in selectedCores)
             {
                 var definedFlags = core.Definition.ApiFunctions.Select(function => IsFunctionDefined(callerSource, function)).ToArray();
                 if (definedFlags.All(defined => defined))
                 {
-                    devirtualizedCores.Add(core.Definition.Id);
+                    definedCores.Add(core.Definition.Id);
                     continue;
                 }
                 if (definedFlags.Any(defined => defined))
@@ -72,28 +72,28 @@ namespace BraraLor
             string[] missing;
             string combinedReferences;
             string runtime;
-            bool reverseFeatureExpansion;
+            bool featuresExpanded;
             do
             {
                 generatedSections.Clear();
                 foreach (var core in selectedCores)
                 {
-                    if (devirtualizedCores.Contains(core.Definition.Id)) continue;
+                    if (definedCores.Contains(core.Definition.Id)) continue;
                     var section = core.GenerateC(context, languageId, features[core.Definition.Id]);
                     if (!string.IsNullOrWhiteSpace(section)) generatedSections.Add(core.Definition.Id, section);
                 }
                 var generatedText = string.Join(Environment.NewLine, generatedSections.Values);
                 combinedReferences = callerSource + Environment.NewLine + generatedText;
-                reverseFeatureExpansion = false;
+                featuresExpanded = false;
                 foreach (var (coreId, binding) in bindings)
                 {
                     var referenced = GetReferencedFeatures(binding, combinedReferences);
                     referenced.ExceptWith(features[coreId]);
                     if (referenced.Count == 0) continue;
                     features[coreId].UnionWith(referenced);
-                    reverseFeatureExpansion = true;
+                    featuresExpanded = true;
                 }
-            } while (reverseFeatureExpansion);
+            } while (featuresExpanded);
 
             missing = cores
                 .Where(core => !included.Contains(core.Definition.Id))
