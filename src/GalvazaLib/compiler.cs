@@ -69,9 +69,7 @@ namespace BraraLor
                 features.Add(core.Definition.Id, GetReferencedFeatures(binding, callerSource));
             }
 
-            string[] missing;
             string combinedReferences;
-            string runtime;
             bool featuresExpanded;
             do
             {
@@ -95,7 +93,7 @@ namespace BraraLor
                 }
             } while (featuresExpanded);
 
-            missing = cores
+            var missing = cores
                 .Where(core => !included.Contains(core.Definition.Id))
                 .Where(core => core.Definition.ApiFunctions.Any(function => IsFunctionReferenced(combinedReferences, function) && !IsFunctionDefined(combinedReferences, function)))
                 .Select(core => core.Definition.Name)
@@ -103,7 +101,7 @@ namespace BraraLor
             if (missing.Length > 0)
                 throw new InvalidOperationException($"Generated C requires runtime library {string.Join(", ", missing)}, but no binding is available for language '{languageId}'.");
 
-            runtime = CSourceOptimizer.GroupRuntimeSections(CSourceOptimizer.PruneRuntime(string.Join(Environment.NewLine, generatedSections.Values), callerSource));
+            var runtime = CSourceOptimizer.GroupRuntimeSections(CSourceOptimizer.PruneRuntime(string.Join(Environment.NewLine, generatedSections.Values), callerSource));
             var source = string.IsNullOrWhiteSpace(runtime) ? callerSource : runtime + Environment.NewLine + callerSource;
             return optimizeGeneratedC ? CSourceOptimizer.Minimize(source) : CSourceOptimizer.DeduplicateIncludes(source);
         }
