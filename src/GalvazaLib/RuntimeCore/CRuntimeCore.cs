@@ -15,7 +15,7 @@ namespace RuntimeCore
             Definition = new(name.ToLowerInvariant(), name, this.functions.Select(function => function.Groups[1].Value).ToArray());
             LanguageBindings = new Dictionary<string, Func<RuntimeLanguageBinding>>
             {
-                ["c"] = () => new(Definition.ApiFunctions.ToDictionary(name => name, name => new RuntimeLanguageMember(name)), dataTypes.ToDictionary(dataType => dataType.Name)),
+                ["c"] = () => new(Definition.ApiFunctions.ToDictionary(function => function, function => new RuntimeLanguageMember(function)), dataTypes.ToDictionary(dataType => dataType.Name)),
             };
         }
 
